@@ -59,7 +59,6 @@ namespace EnterpriseDT.Net.Ftp
         // The session opens in Login, once the connect mode has been set.
         public void Connect()
         {
-            this.QuitImmediately();
         }
 
         public void Login(string user, string password)

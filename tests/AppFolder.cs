@@ -52,13 +52,13 @@ public sealed class AppFolder : IDisposable
         }
         using Process process = Process.Start(start);
         process.StandardInput.Close();
-        string output = process.StandardOutput.ReadToEnd();
+        System.Threading.Tasks.Task<string> output = process.StandardOutput.ReadToEndAsync();
         if (!process.WaitForExit(60000))
         {
             process.Kill(true);
-            throw new TimeoutException(output);
+            throw new TimeoutException("FileSyncer " + string.Join(" ", args));
         }
-        return output;
+        return output.Result;
     }
 
     public string[] TargetFiles()
