@@ -101,13 +101,13 @@ public sealed class FileSyncer
             this.CreateSampleConfig(this.configFileName);
             return;
         }
-        if (!this.fileHelper.alb(StringDecoder.awm(-1808579905)))
+        if (!this.fileHelper.alb(Path.Combine(this.appDirectory, StringDecoder.awm(-1808579905))))
         {
             this.fileHelper.akt(Path.Combine(this.appDirectory, StringDecoder.awm(-1808579925)), Path.Combine(this.appDirectory, StringDecoder.awm(-1808579905)));
         }
         ArrayList excludedExtensions = new ArrayList();
         string excludedLine = string.Empty;
-        TextReader excludedReader = new StreamReader(StringDecoder.awm(-1808579905));
+        TextReader excludedReader = new StreamReader(Path.Combine(this.appDirectory, StringDecoder.awm(-1808579905)));
         while ((excludedLine = excludedReader.ReadLine()) != null)
         {
             excludedExtensions.Add(excludedLine);
@@ -921,7 +921,7 @@ public sealed class FileSyncer
                 }
                 else
                 {
-                    process.StartInfo.FileName = StringDecoder.awm(-1808573073);
+                    process.StartInfo.FileName = Path.Combine(this.appDirectory, StringDecoder.awm(-1808573073));
                     process.StartInfo.Arguments = StringDecoder.awm(-1808573165) + workFile + StringDecoder.awm(-1808579860);
                 }
                 process.StartInfo.UseShellExecute = true;
@@ -1419,6 +1419,7 @@ public sealed class FileSyncer
         }
         else
         {
+            updater.StartInfo.WorkingDirectory = this.appDirectory;
             updater.StartInfo.FileName = StringDecoder.awm(-1808573073);
             updater.StartInfo.Arguments = StringDecoder.awm(-1808575946);
         }
@@ -1432,9 +1433,9 @@ public sealed class FileSyncer
             TextReader reader;
             if (mode == StringDecoder.awm(-1808578668))
             {
-                if (this.fileHelper.alb(StringDecoder.awm(-1808578657)))
+                if (this.fileHelper.alb(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578657))))
                 {
-                    reader = new StreamReader(StringDecoder.awm(-1808578657));
+                    reader = new StreamReader(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578657)));
                     installed = Convert.ToInt16(reader.ReadLine());
                     reader.Close();
                 }
@@ -1473,9 +1474,9 @@ public sealed class FileSyncer
             }
             else if (mode == StringDecoder.awm(-1808578692))
             {
-                if (this.fileHelper.alb(StringDecoder.awm(-1808578714)))
+                if (this.fileHelper.alb(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578714))))
                 {
-                    reader = new StreamReader(StringDecoder.awm(-1808578714));
+                    reader = new StreamReader(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578714)));
                     installed = Convert.ToInt16(reader.ReadLine());
                     reader.Close();
                 }
@@ -1514,9 +1515,9 @@ public sealed class FileSyncer
             }
             else if (mode == StringDecoder.awm(-1808578796))
             {
-                if (this.fileHelper.alb(StringDecoder.awm(-1808578792)))
+                if (this.fileHelper.alb(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578792))))
                 {
-                    reader = new StreamReader(StringDecoder.awm(-1808578792));
+                    reader = new StreamReader(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578792)));
                     installed = Convert.ToInt16(reader.ReadLine());
                     reader.Close();
                 }
@@ -1555,9 +1556,9 @@ public sealed class FileSyncer
             }
             else if (mode == StringDecoder.awm(-1808578808))
             {
-                if (this.fileHelper.alb(StringDecoder.awm(-1808578765)))
+                if (this.fileHelper.alb(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578765))))
                 {
-                    reader = new StreamReader(StringDecoder.awm(-1808578765));
+                    reader = new StreamReader(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578765)));
                     installed = Convert.ToInt16(reader.ReadLine());
                     reader.Close();
                 }
@@ -1596,9 +1597,9 @@ public sealed class FileSyncer
             }
             else if (mode == StringDecoder.awm(-1808578782))
             {
-                if (this.fileHelper.alb(StringDecoder.awm(-1808578604)))
+                if (this.fileHelper.alb(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578604))))
                 {
-                    reader = new StreamReader(StringDecoder.awm(-1808578604));
+                    reader = new StreamReader(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578604)));
                     installed = Convert.ToInt16(reader.ReadLine());
                     reader.Close();
                 }
@@ -1637,9 +1638,9 @@ public sealed class FileSyncer
             }
             else if (mode == StringDecoder.awm(-1808578598))
             {
-                if (this.fileHelper.alb(StringDecoder.awm(-1808578612)))
+                if (this.fileHelper.alb(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578612))))
                 {
-                    reader = new StreamReader(StringDecoder.awm(-1808578612));
+                    reader = new StreamReader(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578612)));
                     installed = Convert.ToInt16(reader.ReadLine());
                     reader.Close();
                 }
@@ -1678,9 +1679,9 @@ public sealed class FileSyncer
             }
             else if (mode == StringDecoder.awm(-1808578574))
             {
-                if (this.fileHelper.alb(StringDecoder.awm(-1808578587)))
+                if (this.fileHelper.alb(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578587))))
                 {
-                    reader = new StreamReader(StringDecoder.awm(-1808578587));
+                    reader = new StreamReader(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578587)));
                     installed = Convert.ToInt16(reader.ReadLine());
                     reader.Close();
                 }

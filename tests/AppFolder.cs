@@ -12,12 +12,15 @@ public sealed class AppFolder : IDisposable
     public string App => Path.Combine(this.Root, "app");
     public string Source => Path.Combine(this.Root, "source");
     public string Target => Path.Combine(this.Root, "target");
+    // The folder that runs start in: the program's own folder unless a test says otherwise.
+    public string StartFolder;
 
     public AppFolder()
     {
         Directory.CreateDirectory(this.App);
         Directory.CreateDirectory(this.Source);
         Directory.CreateDirectory(this.Target);
+        this.StartFolder = this.App;
         foreach (string file in Directory.GetFiles(AppContext.BaseDirectory))
         {
             string name = Path.GetFileName(file);
@@ -41,11 +44,11 @@ public sealed class AppFolder : IDisposable
         File.WriteAllText(path, text);
     }
 
-    // Starts the program as a user does, from its folder, and gives back what it printed.
+    // Starts the program as a user does, from the start folder, and gives back what it printed.
     public string Run(params string[] args)
     {
-        ProcessStartInfo start = new ProcessStartInfo("dotnet") { WorkingDirectory = this.App, RedirectStandardOutput = true, RedirectStandardInput = true };
-        start.ArgumentList.Add("FileSyncer.dll");
+        ProcessStartInfo start = new ProcessStartInfo("dotnet") { WorkingDirectory = this.StartFolder, RedirectStandardOutput = true, RedirectStandardInput = true };
+        start.ArgumentList.Add(Path.Combine(this.App, "FileSyncer.dll"));
         foreach (string arg in args)
         {
             start.ArgumentList.Add(arg);

@@ -6,7 +6,7 @@ using Xunit;
 
 public class UpdateTests
 {
-    private static int FreePort()
+    public static int FreePort()
     {
         TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
@@ -51,6 +51,8 @@ public class UpdateTests
     public void ANewerListingIsDownloadedUnpackedAndUsed()
     {
         using AppFolder app = new AppFolder();
+        // Started from outside the program's folder, which holds the listing and the packer.
+        app.StartFolder = app.Root;
         string listing = Path.Combine(app.App, "-1808578657");
         string backup = Path.Combine(app.App, "-1808576190");
         app.Write(Path.Combine(app.Source, "old.bin"), "old");
