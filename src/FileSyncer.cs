@@ -922,7 +922,7 @@ public sealed class FileSyncer
                 else
                 {
                     process.StartInfo.FileName = Path.Combine(this.appDirectory, StringDecoder.awm(-1808573073));
-                    process.StartInfo.Arguments = StringDecoder.awm(-1808573165) + workFile + StringDecoder.awm(-1808579860);
+                    process.StartInfo.ArgumentList.Add(StringDecoder.awm(-1808573165) + workFile + StringDecoder.awm(-1808579860));
                 }
                 process.StartInfo.UseShellExecute = true;
                 process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;

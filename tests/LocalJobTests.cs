@@ -20,14 +20,16 @@ public class LocalJobTests
         app.Write(Path.Combine(app.Source, "notes.tmp"), "excluded");
         app.Write(Path.Combine(app.Source, "README"), "no extension");
         app.Write(Path.Combine(app.Source, "sub", "done.bin"), "done");
+        app.Write(Path.Combine(app.Source, "say \"hi\".bin"), "quoted");
         app.Write(Path.Combine(app.Target, "sub", "done.bin-1808572558"), "already there");
         app.Settings();
 
         app.Run("sync.cfg", "-batch");
 
-        Assert.Equal(new[] { "root.bin-1808572558", "sub/done.bin-1808572558", "sub/new.bin-1808572558" }, app.TargetFiles());
+        Assert.Equal(new[] { "root.bin-1808572558", "say \"hi\".bin-1808572558", "sub/done.bin-1808572558", "sub/new.bin-1808572558" }, app.TargetFiles());
         Assert.Equal("root bytes", AppFolder.Gunzip(Path.Combine(app.Target, "root.bin-1808572558")));
         Assert.Equal("sub bytes", AppFolder.Gunzip(Path.Combine(app.Target, "sub", "new.bin-1808572558")));
+        Assert.Equal("quoted", AppFolder.Gunzip(Path.Combine(app.Target, "say \"hi\".bin-1808572558")));
         Assert.True(File.Exists(Path.Combine(app.Source, "sub", "new.bin")));
         Assert.False(File.Exists(Path.Combine(app.Source, "sub", "new.bin-1808572558")));
         Assert.True(File.Exists(Path.Combine(app.App, "-1808579905")));
