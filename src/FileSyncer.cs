@@ -1737,11 +1737,11 @@ public sealed class FileSyncer
             ftpClient.Connect();
             if (this.sourceUsesActiveMode)
             {
-                ftpClient.ConnectMode = FTPConnectMode.PASV;
+                ftpClient.ConnectMode = FTPConnectMode.ACTIVE;
             }
             else
             {
-                ftpClient.ConnectMode = FTPConnectMode.ACTIVE;
+                ftpClient.ConnectMode = FTPConnectMode.PASV;
             }
             ftpClient.Login(this.sourceUser, this.sourcePassword);
             ftpClient.TransferType = FTPTransferType.BINARY;
@@ -1766,11 +1766,11 @@ public sealed class FileSyncer
             ftpClient.Connect();
             if (this.targetUsesActiveMode)
             {
-                ftpClient.ConnectMode = FTPConnectMode.PASV;
+                ftpClient.ConnectMode = FTPConnectMode.ACTIVE;
             }
             else
             {
-                ftpClient.ConnectMode = FTPConnectMode.ACTIVE;
+                ftpClient.ConnectMode = FTPConnectMode.PASV;
             }
             ftpClient.Login(this.targetUser, this.targetPassword);
             ftpClient.TransferType = FTPTransferType.BINARY;
