@@ -304,6 +304,7 @@ public sealed class FileSyncer
                     {
                         Console.ReadLine();
                     }
+                    reader.Close();
                     return;
                 }
                 if (mode == StringDecoder.awm(-1808578574))
