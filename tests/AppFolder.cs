@@ -3,6 +3,8 @@ using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
 
 // A fresh copy of FileSyncer's build output folder, with source and target folders beside it.
@@ -74,6 +76,16 @@ public sealed class AppFolder : IDisposable
         using GZipStream zip = new GZipStream(File.OpenRead(path), CompressionMode.Decompress);
         using StreamReader reader = new StreamReader(zip, Encoding.UTF8);
         return reader.ReadToEnd();
+    }
+
+    // A TCP port on 127.0.0.1 that is free now, for a test's server.
+    public static int FreePort()
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
     }
 
     public static byte[] Gzip(string text)

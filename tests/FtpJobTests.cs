@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using Xunit;
@@ -40,7 +39,7 @@ public class FtpJobTests
         app.Write(Path.Combine(app.Source, "a.bin"), "a");
         app.Write(Path.Combine(app.Source, "b.bin"), "b");
         app.Write(Path.Combine(app.App, "-1808578657"), "1\na.bin\nb.bin\n");
-        int port = UpdateTests.FreePort();
+        int port = AppFolder.FreePort();
         string work = Path.Combine(app.Root, "work");
         using Process server = Serve(app, port);
         try

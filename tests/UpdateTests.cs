@@ -1,20 +1,10 @@
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 using Xunit;
 
 public class UpdateTests
 {
-    public static int FreePort()
-    {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return port;
-    }
-
     // Serves the version file and the archive of mode -1808578668 on 127.0.0.1 until stopped.
     private static HttpListener Serve(int port, string version, byte[] archive)
     {
@@ -58,7 +48,7 @@ public class UpdateTests
         app.Write(Path.Combine(app.Source, "old.bin"), "old");
         app.Write(Path.Combine(app.Source, "fresh.bin"), "fresh");
         app.Write(listing, "1\nold.bin\n");
-        int port = FreePort();
+        int port = AppFolder.FreePort();
         string address = "http://127.0.0.1:" + port + "/";
         app.Settings("-1808580415", "True", "-1808580449", address);
 
