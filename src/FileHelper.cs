@@ -2,17 +2,17 @@ using System.IO;
 
 public class FileHelper
 {
-    public bool alb(string path)
+    public bool FileExists(string path)
     {
         return File.Exists(path);
     }
 
-    public bool ala(string path)
+    public bool DirectoryExists(string path)
     {
         return Directory.Exists(path);
     }
 
-    public bool akt(string from, string to)
+    public bool CopyFile(string from, string to)
     {
         try
         {
@@ -25,37 +25,37 @@ public class FileHelper
         }
     }
 
-    public void aku(string from, string to)
+    public void MoveFile(string from, string to)
     {
         File.Move(from, to);
     }
 
-    public void akw(string path)
+    public void CreateDirectory(string path)
     {
         Directory.CreateDirectory(path);
     }
 
-    public void akx(string path)
+    public void EnsureDirectoryExists(string path)
     {
         Directory.CreateDirectory(path);
     }
 
-    public string[] aky(string path)
+    public string[] GetDirectories(string path)
     {
         return Directory.GetDirectories(path);
     }
 
-    public string[] akz(string path)
+    public string[] GetFiles(string path)
     {
         return Directory.GetFiles(path);
     }
 
-    public void alc(string path)
+    public void DeleteFile(string path)
     {
         File.Delete(path);
     }
 
-    public void ald(string path)
+    public void DeleteDirectory(string path)
     {
         if (Directory.Exists(path))
         {

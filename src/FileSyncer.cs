@@ -96,14 +96,14 @@ public sealed class FileSyncer
         string line;
         int i;
         int j;
-        if (!this.fileHelper.alb(configPath))
+        if (!this.fileHelper.FileExists(configPath))
         {
             this.CreateSampleConfig(this.configFileName);
             return;
         }
-        if (!this.fileHelper.alb(Path.Combine(this.appDirectory, StringDecoder.awm(-1808579905))))
+        if (!this.fileHelper.FileExists(Path.Combine(this.appDirectory, StringDecoder.awm(-1808579905))))
         {
-            this.fileHelper.akt(Path.Combine(this.appDirectory, StringDecoder.awm(-1808579925)), Path.Combine(this.appDirectory, StringDecoder.awm(-1808579905)));
+            this.fileHelper.CopyFile(Path.Combine(this.appDirectory, StringDecoder.awm(-1808579925)), Path.Combine(this.appDirectory, StringDecoder.awm(-1808579905)));
         }
         ArrayList excludedExtensions = new ArrayList();
         string excludedLine = string.Empty;
@@ -359,7 +359,7 @@ public sealed class FileSyncer
         {
             workDir = this.localDirOverride;
         }
-        if (!this.fileHelper.ala(targetDir) && targetKind == LocationKind.Local)
+        if (!this.fileHelper.DirectoryExists(targetDir) && targetKind == LocationKind.Local)
         {
             Console.WriteLine(StringDecoder.awm(-1808578929));
             Console.WriteLine(StringDecoder.awm(-1808578904));
@@ -369,7 +369,7 @@ public sealed class FileSyncer
             }
             return;
         }
-        if (!this.fileHelper.ala(sourceDir) && sourceKind == LocationKind.Local)
+        if (!this.fileHelper.DirectoryExists(sourceDir) && sourceKind == LocationKind.Local)
         {
             Console.WriteLine(StringDecoder.awm(-1808579262));
             Console.WriteLine(StringDecoder.awm(-1808578904));
@@ -379,12 +379,12 @@ public sealed class FileSyncer
             }
             return;
         }
-        if (!this.fileHelper.ala(workDir))
+        if (!this.fileHelper.DirectoryExists(workDir))
         {
             if (targetKind == LocationKind.FTP || sourceKind == LocationKind.FTP)
             {
                 Console.WriteLine(StringDecoder.awm(-1808579231));
-                this.fileHelper.akw(workDir);
+                this.fileHelper.CreateDirectory(workDir);
             }
         }
         Console.WriteLine(StringDecoder.awm(-1808579277) + versionTag + StringDecoder.awm(-1808579116));
@@ -434,7 +434,7 @@ public sealed class FileSyncer
                 this.CheckForUpdates(mode, platform.ToString(), updateUrl, versionTag);
             }
         }
-        if (!this.fileHelper.alb(listingFile))
+        if (!this.fileHelper.FileExists(listingFile))
         {
             Console.WriteLine(StringDecoder.awm(-1808573677));
             Console.WriteLine(StringDecoder.awm(-1808578904));
@@ -843,14 +843,14 @@ public sealed class FileSyncer
             {
                 relativeDir = slicer.aaf(relativeDir, sourceDir.Length, relativeDir.Length - sourceDir.Length);
             }
-            if (targetKind == LocationKind.FTP && this.fileHelper.alb(Path.Combine(workDir + relativeDir, sourceFiles[int.Parse(differences[i].ToString())] + StringDecoder.awm(-1808572558))))
+            if (targetKind == LocationKind.FTP && this.fileHelper.FileExists(Path.Combine(workDir + relativeDir, sourceFiles[int.Parse(differences[i].ToString())] + StringDecoder.awm(-1808572558))))
             {
                 Console.WriteLine(StringDecoder.awm(-1808572683) + sourceFiles[int.Parse(differences[i].ToString())]);
                 copiedFile = Path.Combine(workDir + relativeDir, sourceFiles[int.Parse(differences[i].ToString())] + StringDecoder.awm(-1808572558));
             }
             else
             {
-                if (sourceKind == LocationKind.FTP && !this.fileHelper.alb(Path.Combine(workDir + relativeDir, sourceFiles[int.Parse(differences[i].ToString())] + StringDecoder.awm(-1808572558))))
+                if (sourceKind == LocationKind.FTP && !this.fileHelper.FileExists(Path.Combine(workDir + relativeDir, sourceFiles[int.Parse(differences[i].ToString())] + StringDecoder.awm(-1808572558))))
                 {
                     Console.WriteLine(StringDecoder.awm(-1808572785) + sourceFiles[int.Parse(differences[i].ToString())]);
                     this.ConnectSource(ref sourceClient);
@@ -909,9 +909,9 @@ public sealed class FileSyncer
                 }
                 copiedFile = workFile + StringDecoder.awm(-1808572558);
                 Console.Write(StringDecoder.awm(-1808573120) + sourceFiles[int.Parse(differences[i].ToString())] + StringDecoder.awm(-1808573069));
-                if (this.fileHelper.alb(workFile + StringDecoder.awm(-1808572558)))
+                if (this.fileHelper.FileExists(workFile + StringDecoder.awm(-1808572558)))
                 {
-                    this.fileHelper.alc(workFile + StringDecoder.awm(-1808572558));
+                    this.fileHelper.DeleteFile(workFile + StringDecoder.awm(-1808572558));
                 }
                 Process process = new Process();
                 if (platform == PlatformKind.Windows)
@@ -938,7 +938,7 @@ public sealed class FileSyncer
                 }
                 process.WaitForExit();
                 process.Dispose();
-                if (this.fileHelper.alb(workFile + StringDecoder.awm(-1808572558)))
+                if (this.fileHelper.FileExists(workFile + StringDecoder.awm(-1808572558)))
                 {
                     if (mode == StringDecoder.awm(-1808578668))
                     {
@@ -948,7 +948,7 @@ public sealed class FileSyncer
                             if (resultInfo.Length >= 157286400L)
                             {
                                 Console.WriteLine(workFile + StringDecoder.awm(-1808573169));
-                                this.fileHelper.alc(workFile + StringDecoder.awm(-1808572558));
+                                this.fileHelper.DeleteFile(workFile + StringDecoder.awm(-1808572558));
                                 copiedFile = workFile;
                             }
                         }
@@ -997,25 +997,25 @@ public sealed class FileSyncer
                     }
                     if (targetKind == LocationKind.Local)
                     {
-                        if (!this.fileHelper.ala(targetDir + relativeDir))
+                        if (!this.fileHelper.DirectoryExists(targetDir + relativeDir))
                         {
-                            this.fileHelper.akw(targetDir + relativeDir);
+                            this.fileHelper.CreateDirectory(targetDir + relativeDir);
                         }
-                        copied = this.fileHelper.akt(copiedFile, Path.Combine(targetDir + relativeDir, Path.GetFileName(copiedFile)));
+                        copied = this.fileHelper.CopyFile(copiedFile, Path.Combine(targetDir + relativeDir, Path.GetFileName(copiedFile)));
                         if (copiedFile.EndsWith(StringDecoder.awm(-1808572558)))
                         {
-                            this.fileHelper.alc(copiedFile);
+                            this.fileHelper.DeleteFile(copiedFile);
                         }
                         if (sourceKind == LocationKind.FTP)
                         {
-                            this.fileHelper.alc(workFile);
+                            this.fileHelper.DeleteFile(workFile);
                         }
                     }
                     else
                     {
-                        if (!this.fileHelper.ala(workDir + relativeDir))
+                        if (!this.fileHelper.DirectoryExists(workDir + relativeDir))
                         {
-                            this.fileHelper.akw(workDir + relativeDir);
+                            this.fileHelper.CreateDirectory(workDir + relativeDir);
                         }
                         string localSubDir = relativeDir;
                         if (platform == PlatformKind.Windows)
@@ -1024,7 +1024,7 @@ public sealed class FileSyncer
                         }
                         if (!(copiedFile == Path.Combine(workDir + localSubDir, sourceFiles[(int)differences[i]] + StringDecoder.awm(-1808572558))))
                         {
-                            copied = this.fileHelper.akt(copiedFile, Path.Combine(workDir + localSubDir, Path.GetFileName(copiedFile)));
+                            copied = this.fileHelper.CopyFile(copiedFile, Path.Combine(workDir + localSubDir, Path.GetFileName(copiedFile)));
                         }
                         else
                         {
@@ -1032,7 +1032,7 @@ public sealed class FileSyncer
                         }
                         if (copiedFile.EndsWith(StringDecoder.awm(-1808572558)))
                         {
-                            this.fileHelper.alc(copiedFile);
+                            this.fileHelper.DeleteFile(copiedFile);
                         }
                     }
                     if (copied)
@@ -1135,7 +1135,7 @@ public sealed class FileSyncer
         }
         if (cleanupWorkDir)
         {
-            this.fileHelper.ald(workDir);
+            this.fileHelper.DeleteDirectory(workDir);
         }
         if (!this.runMode.aci())
         {
@@ -1162,7 +1162,7 @@ public sealed class FileSyncer
         {
             sampleName = StringDecoder.awm(-1808573214);
         }
-        this.fileHelper.akt(Path.Combine(this.appDirectory, sampleName), Path.Combine(this.appDirectory, fileName));
+        this.fileHelper.CopyFile(Path.Combine(this.appDirectory, sampleName), Path.Combine(this.appDirectory, fileName));
         Console.WriteLine(StringDecoder.awm(-1808573286));
         Console.WriteLine(StringDecoder.awm(-1808580037));
         if (!this.runMode.aci())
@@ -1363,8 +1363,8 @@ public sealed class FileSyncer
     {
         string[] entries;
         string relative = string.Empty;
-        this.fileHelper.akx(directory);
-        entries = this.fileHelper.aky(directory);
+        this.fileHelper.EnsureDirectoryExists(directory);
+        entries = this.fileHelper.GetDirectories(directory);
         for (int i = 0; i < entries.Length; i++)
         {
             if (verbose)
@@ -1391,7 +1391,7 @@ public sealed class FileSyncer
                 this.ListLocalFiles(ref entries[i], ref files, ref folders, ref verbose, isSource, ref rootDir);
             }
         }
-        entries = this.fileHelper.akz(directory);
+        entries = this.fileHelper.GetFiles(directory);
         for (int j = 0; j < entries.Length; j++)
         {
             files.Add(Path.GetFileName(entries[j]));
@@ -1434,7 +1434,7 @@ public sealed class FileSyncer
             TextReader reader;
             if (mode == StringDecoder.awm(-1808578668))
             {
-                if (this.fileHelper.alb(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578657))))
+                if (this.fileHelper.FileExists(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578657))))
                 {
                     reader = new StreamReader(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578657)));
                     installed = Convert.ToInt16(reader.ReadLine());
@@ -1448,13 +1448,13 @@ public sealed class FileSyncer
                 {
                     Console.Write(StringDecoder.awm(-1808575871));
                     client.DownloadFile(baseUrl + StringDecoder.awm(-1808576169), Path.Combine(this.appDirectory, StringDecoder.awm(-1808576169)));
-                    if (this.fileHelper.alb(Path.Combine(this.appDirectory, StringDecoder.awm(-1808576190))))
+                    if (this.fileHelper.FileExists(Path.Combine(this.appDirectory, StringDecoder.awm(-1808576190))))
                     {
-                        this.fileHelper.alc(Path.Combine(this.appDirectory, StringDecoder.awm(-1808576190)));
+                        this.fileHelper.DeleteFile(Path.Combine(this.appDirectory, StringDecoder.awm(-1808576190)));
                     }
-                    if (this.fileHelper.alb(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578657))))
+                    if (this.fileHelper.FileExists(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578657))))
                     {
-                        this.fileHelper.aku(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578657)), Path.Combine(this.appDirectory, StringDecoder.awm(-1808576190)));
+                        this.fileHelper.MoveFile(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578657)), Path.Combine(this.appDirectory, StringDecoder.awm(-1808576190)));
                     }
                     if (platformName == StringDecoder.awm(-1808576130))
                     {
@@ -1475,7 +1475,7 @@ public sealed class FileSyncer
             }
             else if (mode == StringDecoder.awm(-1808578692))
             {
-                if (this.fileHelper.alb(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578714))))
+                if (this.fileHelper.FileExists(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578714))))
                 {
                     reader = new StreamReader(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578714)));
                     installed = Convert.ToInt16(reader.ReadLine());
@@ -1489,13 +1489,13 @@ public sealed class FileSyncer
                 {
                     Console.Write(StringDecoder.awm(-1808575871));
                     client.DownloadFile(baseUrl + StringDecoder.awm(-1808576060), Path.Combine(this.appDirectory, StringDecoder.awm(-1808576009)));
-                    if (this.fileHelper.alb(Path.Combine(this.appDirectory, StringDecoder.awm(-1808576031))))
+                    if (this.fileHelper.FileExists(Path.Combine(this.appDirectory, StringDecoder.awm(-1808576031))))
                     {
-                        this.fileHelper.alc(Path.Combine(this.appDirectory, StringDecoder.awm(-1808576031)));
+                        this.fileHelper.DeleteFile(Path.Combine(this.appDirectory, StringDecoder.awm(-1808576031)));
                     }
-                    if (this.fileHelper.alb(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578714))))
+                    if (this.fileHelper.FileExists(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578714))))
                     {
-                        this.fileHelper.aku(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578714)), Path.Combine(this.appDirectory, StringDecoder.awm(-1808576031)));
+                        this.fileHelper.MoveFile(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578714)), Path.Combine(this.appDirectory, StringDecoder.awm(-1808576031)));
                     }
                     if (platformName == StringDecoder.awm(-1808576130))
                     {
@@ -1516,7 +1516,7 @@ public sealed class FileSyncer
             }
             else if (mode == StringDecoder.awm(-1808578796))
             {
-                if (this.fileHelper.alb(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578792))))
+                if (this.fileHelper.FileExists(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578792))))
                 {
                     reader = new StreamReader(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578792)));
                     installed = Convert.ToInt16(reader.ReadLine());
@@ -1530,13 +1530,13 @@ public sealed class FileSyncer
                 {
                     Console.Write(StringDecoder.awm(-1808576071));
                     client.DownloadFile(baseUrl + StringDecoder.awm(-1808576439), Path.Combine(this.appDirectory, StringDecoder.awm(-1808576410)));
-                    if (this.fileHelper.alb(Path.Combine(this.appDirectory, StringDecoder.awm(-1808576494))))
+                    if (this.fileHelper.FileExists(Path.Combine(this.appDirectory, StringDecoder.awm(-1808576494))))
                     {
-                        this.fileHelper.alc(Path.Combine(this.appDirectory, StringDecoder.awm(-1808576494)));
+                        this.fileHelper.DeleteFile(Path.Combine(this.appDirectory, StringDecoder.awm(-1808576494)));
                     }
-                    if (this.fileHelper.alb(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578792))))
+                    if (this.fileHelper.FileExists(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578792))))
                     {
-                        this.fileHelper.aku(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578792)), Path.Combine(this.appDirectory, StringDecoder.awm(-1808576494)));
+                        this.fileHelper.MoveFile(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578792)), Path.Combine(this.appDirectory, StringDecoder.awm(-1808576494)));
                     }
                     if (platformName == StringDecoder.awm(-1808576130))
                     {
@@ -1557,7 +1557,7 @@ public sealed class FileSyncer
             }
             else if (mode == StringDecoder.awm(-1808578808))
             {
-                if (this.fileHelper.alb(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578765))))
+                if (this.fileHelper.FileExists(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578765))))
                 {
                     reader = new StreamReader(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578765)));
                     installed = Convert.ToInt16(reader.ReadLine());
@@ -1571,13 +1571,13 @@ public sealed class FileSyncer
                 {
                     Console.Write(StringDecoder.awm(-1808576299));
                     client.DownloadFile(baseUrl + StringDecoder.awm(-1808576284), Path.Combine(this.appDirectory, StringDecoder.awm(-1808576368)));
-                    if (this.fileHelper.alb(Path.Combine(this.appDirectory, StringDecoder.awm(-1808576381))))
+                    if (this.fileHelper.FileExists(Path.Combine(this.appDirectory, StringDecoder.awm(-1808576381))))
                     {
-                        this.fileHelper.alc(Path.Combine(this.appDirectory, StringDecoder.awm(-1808576381)));
+                        this.fileHelper.DeleteFile(Path.Combine(this.appDirectory, StringDecoder.awm(-1808576381)));
                     }
-                    if (this.fileHelper.alb(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578765))))
+                    if (this.fileHelper.FileExists(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578765))))
                     {
-                        this.fileHelper.aku(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578765)), Path.Combine(this.appDirectory, StringDecoder.awm(-1808576381)));
+                        this.fileHelper.MoveFile(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578765)), Path.Combine(this.appDirectory, StringDecoder.awm(-1808576381)));
                     }
                     if (platformName == StringDecoder.awm(-1808576130))
                     {
@@ -1598,7 +1598,7 @@ public sealed class FileSyncer
             }
             else if (mode == StringDecoder.awm(-1808578782))
             {
-                if (this.fileHelper.alb(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578604))))
+                if (this.fileHelper.FileExists(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578604))))
                 {
                     reader = new StreamReader(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578604)));
                     installed = Convert.ToInt16(reader.ReadLine());
@@ -1612,13 +1612,13 @@ public sealed class FileSyncer
                 {
                     Console.Write(StringDecoder.awm(-1808574630));
                     client.DownloadFile(baseUrl + StringDecoder.awm(-1808574616), Path.Combine(this.appDirectory, StringDecoder.awm(-1808574616)));
-                    if (this.fileHelper.alb(Path.Combine(this.appDirectory, StringDecoder.awm(-1808574694))))
+                    if (this.fileHelper.FileExists(Path.Combine(this.appDirectory, StringDecoder.awm(-1808574694))))
                     {
-                        this.fileHelper.alc(Path.Combine(this.appDirectory, StringDecoder.awm(-1808574694)));
+                        this.fileHelper.DeleteFile(Path.Combine(this.appDirectory, StringDecoder.awm(-1808574694)));
                     }
-                    if (this.fileHelper.alb(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578604))))
+                    if (this.fileHelper.FileExists(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578604))))
                     {
-                        this.fileHelper.aku(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578604)), Path.Combine(this.appDirectory, StringDecoder.awm(-1808574694)));
+                        this.fileHelper.MoveFile(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578604)), Path.Combine(this.appDirectory, StringDecoder.awm(-1808574694)));
                     }
                     if (platformName == StringDecoder.awm(-1808576130))
                     {
@@ -1639,7 +1639,7 @@ public sealed class FileSyncer
             }
             else if (mode == StringDecoder.awm(-1808578598))
             {
-                if (this.fileHelper.alb(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578612))))
+                if (this.fileHelper.FileExists(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578612))))
                 {
                     reader = new StreamReader(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578612)));
                     installed = Convert.ToInt16(reader.ReadLine());
@@ -1653,13 +1653,13 @@ public sealed class FileSyncer
                 {
                     Console.Write(StringDecoder.awm(-1808574505));
                     client.DownloadFile(baseUrl + StringDecoder.awm(-1808574491), Path.Combine(this.appDirectory, StringDecoder.awm(-1808574491)));
-                    if (this.fileHelper.alb(Path.Combine(this.appDirectory, StringDecoder.awm(-1808574569))))
+                    if (this.fileHelper.FileExists(Path.Combine(this.appDirectory, StringDecoder.awm(-1808574569))))
                     {
-                        this.fileHelper.alc(Path.Combine(this.appDirectory, StringDecoder.awm(-1808574569)));
+                        this.fileHelper.DeleteFile(Path.Combine(this.appDirectory, StringDecoder.awm(-1808574569)));
                     }
-                    if (this.fileHelper.alb(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578612))))
+                    if (this.fileHelper.FileExists(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578612))))
                     {
-                        this.fileHelper.aku(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578612)), Path.Combine(this.appDirectory, StringDecoder.awm(-1808574569)));
+                        this.fileHelper.MoveFile(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578612)), Path.Combine(this.appDirectory, StringDecoder.awm(-1808574569)));
                     }
                     if (platformName == StringDecoder.awm(-1808576130))
                     {
@@ -1680,7 +1680,7 @@ public sealed class FileSyncer
             }
             else if (mode == StringDecoder.awm(-1808578574))
             {
-                if (this.fileHelper.alb(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578587))))
+                if (this.fileHelper.FileExists(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578587))))
                 {
                     reader = new StreamReader(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578587)));
                     installed = Convert.ToInt16(reader.ReadLine());
@@ -1694,13 +1694,13 @@ public sealed class FileSyncer
                 {
                     Console.Write(StringDecoder.awm(-1808574547));
                     client.DownloadFile(baseUrl + StringDecoder.awm(-1808574852), Path.Combine(this.appDirectory, StringDecoder.awm(-1808574852)));
-                    if (this.fileHelper.alb(Path.Combine(this.appDirectory, StringDecoder.awm(-1808574865))))
+                    if (this.fileHelper.FileExists(Path.Combine(this.appDirectory, StringDecoder.awm(-1808574865))))
                     {
-                        this.fileHelper.alc(Path.Combine(this.appDirectory, StringDecoder.awm(-1808574865)));
+                        this.fileHelper.DeleteFile(Path.Combine(this.appDirectory, StringDecoder.awm(-1808574865)));
                     }
-                    if (this.fileHelper.alb(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578587))))
+                    if (this.fileHelper.FileExists(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578587))))
                     {
-                        this.fileHelper.aku(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578587)), Path.Combine(this.appDirectory, StringDecoder.awm(-1808574865)));
+                        this.fileHelper.MoveFile(Path.Combine(this.appDirectory, StringDecoder.awm(-1808578587)), Path.Combine(this.appDirectory, StringDecoder.awm(-1808574865)));
                     }
                     if (platformName == StringDecoder.awm(-1808576130))
                     {
