@@ -263,10 +263,10 @@ public sealed class FileSyncer
             else if (key == StringDecoder.awm(-1808580356))
             {
                 workDir = reader.ReadLine();
-                string lastChar = slicer.aae(workDir, 1);
+                string lastChar = slicer.Right(workDir, 1);
                 if (lastChar == Path.DirectorySeparatorChar.ToString())
                 {
-                    workDir = slicer.aad(workDir, workDir.Length - 1);
+                    workDir = slicer.Left(workDir, workDir.Length - 1);
                 }
                 if ((workDir == StringDecoder.awm(-1808578629) || workDir == StringDecoder.awm(-1808578986)) && platform == PlatformKind.Linux)
                 {
@@ -300,7 +300,7 @@ public sealed class FileSyncer
                 {
                     Console.WriteLine(StringDecoder.awm(-1808579057));
                     Console.WriteLine(StringDecoder.awm(-1808578850));
-                    if (!this.runMode.aci())
+                    if (!this.runMode.IsBatch())
                     {
                         Console.ReadLine();
                     }
@@ -330,7 +330,7 @@ public sealed class FileSyncer
             }
         }
         reader.Close();
-        if (!this.runMode.aci())
+        if (!this.runMode.IsBatch())
         {
             try
             {
@@ -363,7 +363,7 @@ public sealed class FileSyncer
         {
             Console.WriteLine(StringDecoder.awm(-1808578929));
             Console.WriteLine(StringDecoder.awm(-1808578904));
-            if (!this.runMode.aci())
+            if (!this.runMode.IsBatch())
             {
                 Console.Read();
             }
@@ -373,7 +373,7 @@ public sealed class FileSyncer
         {
             Console.WriteLine(StringDecoder.awm(-1808579262));
             Console.WriteLine(StringDecoder.awm(-1808578904));
-            if (!this.runMode.aci())
+            if (!this.runMode.IsBatch())
             {
                 Console.Read();
             }
@@ -417,7 +417,7 @@ public sealed class FileSyncer
         {
             Console.WriteLine(StringDecoder.awm(-1808579368));
         }
-        if (this.runMode.aci())
+        if (this.runMode.IsBatch())
         {
             Console.WriteLine(StringDecoder.awm(-1808579356) + this.statusNote);
             Console.WriteLine(StringDecoder.awm(-1808579437));
@@ -438,7 +438,7 @@ public sealed class FileSyncer
         {
             Console.WriteLine(StringDecoder.awm(-1808573677));
             Console.WriteLine(StringDecoder.awm(-1808578904));
-            if (!this.runMode.aci())
+            if (!this.runMode.IsBatch())
             {
                 Console.ReadLine();
             }
@@ -472,7 +472,7 @@ public sealed class FileSyncer
                     if (sourceFiles.Count == 0)
                     {
                         Console.WriteLine(StringDecoder.awm(-1808573560));
-                        if (!this.runMode.aci())
+                        if (!this.runMode.IsBatch())
                         {
                             Console.ReadLine();
                         }
@@ -495,7 +495,7 @@ public sealed class FileSyncer
                     {
                         Console.WriteLine(StringDecoder.awm(-1808573889));
                         Console.WriteLine(StringDecoder.awm(-1808573744));
-                        if (!this.runMode.aci())
+                        if (!this.runMode.IsBatch())
                         {
                             Console.Read();
                         }
@@ -520,7 +520,7 @@ public sealed class FileSyncer
                 {
                     Console.WriteLine(StringDecoder.awm(-1808573777));
                     Console.WriteLine(StringDecoder.awm(-1808578904));
-                    if (!this.runMode.aci())
+                    if (!this.runMode.IsBatch())
                     {
                         Console.ReadLine();
                     }
@@ -545,7 +545,7 @@ public sealed class FileSyncer
             }
             if (extension == StringDecoder.awm(-1808574153))
             {
-                string folderName = this.NormalizeSlashes(slicer.aae(sourceFolders[i].ToString(), sourceFolders[i].ToString().Length - sourceRootLength - 1));
+                string folderName = this.NormalizeSlashes(slicer.Right(sourceFolders[i].ToString(), sourceFolders[i].ToString().Length - sourceRootLength - 1));
                 if (folderName == StringDecoder.awm(-1808574150) || folderName == StringDecoder.awm(-1808573997) || folderName == StringDecoder.awm(-1808574015) || folderName == StringDecoder.awm(-1808573964))
                 {
                     skip = 0;
@@ -571,7 +571,7 @@ public sealed class FileSyncer
                         {
                             listedFolder = listedFolders[j].ToString();
                         }
-                        if (slicer.aae(sourceFolders[i].ToString(), sourceFolders[i].ToString().Length - sourceRootLength - 1) == listedFolder)
+                        if (slicer.Right(sourceFolders[i].ToString(), sourceFolders[i].ToString().Length - sourceRootLength - 1) == listedFolder)
                         {
                             matched = true;
                             break;
@@ -594,7 +594,7 @@ public sealed class FileSyncer
         if (candidates.Count == 0)
         {
             Console.WriteLine(StringDecoder.awm(-1808574031));
-            if (!this.runMode.aci())
+            if (!this.runMode.IsBatch())
             {
                 this.InvokeCompletion();
             }
@@ -623,7 +623,7 @@ public sealed class FileSyncer
                     {
                         Console.WriteLine(StringDecoder.awm(-1808573889));
                         Console.WriteLine(StringDecoder.awm(-1808573744));
-                        if (!this.runMode.aci())
+                        if (!this.runMode.IsBatch())
                         {
                             Console.Read();
                         }
@@ -651,7 +651,7 @@ public sealed class FileSyncer
                 {
                     Console.WriteLine(StringDecoder.awm(-1808574250));
                     Console.WriteLine(StringDecoder.awm(-1808574230));
-                    if (!this.runMode.aci())
+                    if (!this.runMode.IsBatch())
                     {
                         Console.ReadLine();
                     }
@@ -795,7 +795,7 @@ public sealed class FileSyncer
                                     {
                                         Console.WriteLine(ex.Message);
                                         Console.WriteLine(StringDecoder.awm(-1808578904));
-                                        if (!this.runMode.aci())
+                                        if (!this.runMode.IsBatch())
                                         {
                                             Console.ReadLine();
                                         }
@@ -819,7 +819,7 @@ public sealed class FileSyncer
         if (differences.Count == 0)
         {
             Console.WriteLine(StringDecoder.awm(-1808572917));
-            if (!this.runMode.aci())
+            if (!this.runMode.IsBatch())
             {
                 this.InvokeCompletion();
             }
@@ -837,11 +837,11 @@ public sealed class FileSyncer
             string relativeDir = sourceFolders[int.Parse(differences[i].ToString())].ToString();
             if (sourceKind == LocationKind.FTP)
             {
-                relativeDir = slicer.aaf(relativeDir, sourceFtpPath.Length, relativeDir.Length - sourceFtpPath.Length);
+                relativeDir = slicer.Mid(relativeDir, sourceFtpPath.Length, relativeDir.Length - sourceFtpPath.Length);
             }
             else
             {
-                relativeDir = slicer.aaf(relativeDir, sourceDir.Length, relativeDir.Length - sourceDir.Length);
+                relativeDir = slicer.Mid(relativeDir, sourceDir.Length, relativeDir.Length - sourceDir.Length);
             }
             if (targetKind == LocationKind.FTP && this.fileHelper.FileExists(Path.Combine(workDir + relativeDir, sourceFiles[int.Parse(differences[i].ToString())] + StringDecoder.awm(-1808572558))))
             {
@@ -1137,7 +1137,7 @@ public sealed class FileSyncer
         {
             this.fileHelper.DeleteDirectory(workDir);
         }
-        if (!this.runMode.aci())
+        if (!this.runMode.IsBatch())
         {
             this.InvokeCompletion();
         }
@@ -1165,7 +1165,7 @@ public sealed class FileSyncer
         this.fileHelper.CopyFile(Path.Combine(this.appDirectory, sampleName), Path.Combine(this.appDirectory, fileName));
         Console.WriteLine(StringDecoder.awm(-1808573286));
         Console.WriteLine(StringDecoder.awm(-1808580037));
-        if (!this.runMode.aci())
+        if (!this.runMode.IsBatch())
         {
             Console.ReadLine();
         }
@@ -1301,7 +1301,7 @@ public sealed class FileSyncer
         FTPFile[] entries;
         bool exists = false;
         TextSlicer slicer = new TextSlicer();
-        if (slicer.aaf(subPath, 0, 1) == StringDecoder.awm(-1808574459))
+        if (slicer.Mid(subPath, 0, 1) == StringDecoder.awm(-1808574459))
         {
             start = 1;
         }
@@ -1311,14 +1311,14 @@ public sealed class FileSyncer
         }
         for (i = 1; i < subPath.Length; i++)
         {
-            if (slicer.aaf(subPath, i, 1) == StringDecoder.awm(-1808574459))
+            if (slicer.Mid(subPath, i, 1) == StringDecoder.awm(-1808574459))
             {
-                parts.Add(slicer.aaf(subPath, start, i - start));
+                parts.Add(slicer.Mid(subPath, start, i - start));
                 start = i + 1;
             }
             if (i == subPath.Length - 1)
             {
-                parts.Add(slicer.aaf(subPath, start, i - start + 1));
+                parts.Add(slicer.Mid(subPath, start, i - start + 1));
             }
         }
         current = basePath;
@@ -1793,7 +1793,7 @@ public sealed class FileSyncer
         }
         catch (Exception)
         {
-            if (!this.runMode.aci())
+            if (!this.runMode.IsBatch())
             {
                 Console.WriteLine(StringDecoder.awm(-1808574936));
                 throw new Exception(StringDecoder.awm(-1808574828));

@@ -3,7 +3,7 @@ public struct RunMode
     // Set by the start's -batch switch: batch mode never waits for a key and needs no console.
     public static bool Batch;
 
-    public bool aci()
+    public bool IsBatch()
     {
         return Batch;
     }

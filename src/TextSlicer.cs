@@ -3,19 +3,19 @@ using System;
 public class TextSlicer
 {
     // The first count characters.
-    public string aad(string text, int count)
+    public string Left(string text, int count)
     {
-        return this.aaf(text, 0, count);
+        return this.Mid(text, 0, count);
     }
 
     // The last count characters.
-    public string aae(string text, int count)
+    public string Right(string text, int count)
     {
-        return this.aaf(text, text.Length - Math.Min(Math.Max(count, 0), text.Length), count);
+        return this.Mid(text, text.Length - Math.Min(Math.Max(count, 0), text.Length), count);
     }
 
     // count characters from the 0-based start; a count below zero gives "".
-    public string aaf(string text, int start, int count)
+    public string Mid(string text, int start, int count)
     {
         if (count <= 0 || start >= text.Length)
         {
