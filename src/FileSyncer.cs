@@ -14,7 +14,7 @@ public sealed class FileSyncer
     public bool sourceUsesActiveMode;
     public bool skipMarkedDirs;
     public bool disableRecursion;
-    public bool useAltExecutor;
+    public bool useOtherPackerOptions;
     public bool targetUsesActiveMode;
     private RunMode runMode;
     private FileHelper fileHelper = new FileHelper();
@@ -28,8 +28,8 @@ public sealed class FileSyncer
     public string sourceUser = string.Empty;
     public string sourcePassword = string.Empty;
     public bool skipSpecialEntries = true;
-    public string executorCommand = StringDecoder.awm(-1808579879);
-    public bool splitLargeFiles = true;
+    public string packerOptions = StringDecoder.awm(-1808579879);
+    public bool copyLargeFilesUnpacked = true;
     public string targetHost = string.Empty;
     public string targetPort = string.Empty;
     public string targetUser = string.Empty;
@@ -322,10 +322,10 @@ public sealed class FileSyncer
             }
             else if (key == StringDecoder.awm(-1808578739))
             {
-                this.useAltExecutor = Convert.ToBoolean(reader.ReadLine().ToLower());
-                if (this.useAltExecutor)
+                this.useOtherPackerOptions = Convert.ToBoolean(reader.ReadLine().ToLower());
+                if (this.useOtherPackerOptions)
                 {
-                    this.executorCommand = StringDecoder.awm(-1808578865);
+                    this.packerOptions = StringDecoder.awm(-1808578865);
                 }
             }
         }
@@ -660,7 +660,7 @@ public sealed class FileSyncer
         }
         Console.WriteLine(StringDecoder.awm(-1808574323) + targetFiles.Count);
         bool allowRawNames = false;
-        if (mode == StringDecoder.awm(-1808578668) && this.splitLargeFiles)
+        if (mode == StringDecoder.awm(-1808578668) && this.copyLargeFilesUnpacked)
         {
             allowRawNames = true;
         }
@@ -918,7 +918,7 @@ public sealed class FileSyncer
                 {
                     process.StartInfo.FileName = StringDecoder.awm(-1808573082);
                     process.StartInfo.WorkingDirectory = this.appDirectory;
-                    process.StartInfo.Arguments = this.executorCommand + quote + workFile + StringDecoder.awm(-1808572558) + quote + StringDecoder.awm(-1808574058) + quote + workFile + quote;
+                    process.StartInfo.Arguments = this.packerOptions + quote + workFile + StringDecoder.awm(-1808572558) + quote + StringDecoder.awm(-1808574058) + quote + workFile + quote;
                 }
                 else
                 {
