@@ -38,9 +38,7 @@ public sealed class FileSyncer
 
     public bool ValidateSettings()
     {
-        object[] args = new object[1];
-        args[0] = this;
-        return (bool)Dispatcher.kp().sz(Dispatcher.kq(), "*Q@I8kiqBu", args);
+        return (bool)Dispatcher.kp().sz(Dispatcher.kq(), "*Q@I8kiqBu", new object[] { this });
     }
 
     // Entrance point of class
@@ -125,16 +123,12 @@ public sealed class FileSyncer
             }
             else if (key == StringDecoder.awm(-1808580235))
             {
-                string sourceLine = reader.ReadLine();
-                char[] trimChars = new char[] { Path.DirectorySeparatorChar };
-                sourceDir = sourceLine.TrimEnd(trimChars);
+                sourceDir = reader.ReadLine().TrimEnd(Path.DirectorySeparatorChar);
                 sourceDir = sourceDir.Trim();
             }
             else if (key == StringDecoder.awm(-1808580256))
             {
-                string targetLine = reader.ReadLine();
-                char[] trimChars = new char[] { Path.DirectorySeparatorChar };
-                targetDir = targetLine.TrimEnd(trimChars);
+                targetDir = reader.ReadLine().TrimEnd(Path.DirectorySeparatorChar);
                 targetDir = targetDir.Trim();
             }
             else if (key == StringDecoder.awm(-1808580323))
@@ -334,7 +328,7 @@ public sealed class FileSyncer
         {
             try
             {
-                bool keyState = Console.KeyAvailable;
+                _ = Console.KeyAvailable;
             }
             catch
             {
@@ -582,7 +576,7 @@ public sealed class FileSyncer
                 {
                     if (verbose)
                     {
-                        Console.WriteLine(string.Concat(new object[] { StringDecoder.awm(-1808573984), sourceFolders[i], StringDecoder.awm(-1808574058), sourceFiles[i].ToString() }));
+                        Console.WriteLine(StringDecoder.awm(-1808573984) + sourceFolders[i] + StringDecoder.awm(-1808574058) + sourceFiles[i].ToString());
                     }
                     candidates.Add(i);
                 }
@@ -632,7 +626,7 @@ public sealed class FileSyncer
                     retries = 0;
                     Console.WriteLine(StringDecoder.awm(-1808573750));
                     Console.WriteLine(StringDecoder.awm(-1808573720));
-                    if (createTargetPath && !this.FtpDirectoryExists(ref targetClient, targetFtpPath) && !(targetFtpPath == string.Empty) && !(targetFtpPath == StringDecoder.awm(-1808574459)))
+                    if (createTargetPath && !this.FtpDirectoryExists(ref targetClient, targetFtpPath) && targetFtpPath != string.Empty && targetFtpPath != StringDecoder.awm(-1808574459))
                     {
                         Console.WriteLine(StringDecoder.awm(-1808574451));
                         this.CreateFtpDirectories(targetFtpPath, StringDecoder.awm(-1808574459), ref targetClient);
@@ -718,14 +712,14 @@ public sealed class FileSyncer
             {
                 if (verbose)
                 {
-                    Console.WriteLine(string.Concat(new object[] { StringDecoder.awm(-1808572619), sourceFolders[(int)candidates[i]], StringDecoder.awm(-1808574058), sourceFiles[(int)candidates[i]] }));
+                    Console.WriteLine(StringDecoder.awm(-1808572619) + sourceFolders[(int)candidates[i]] + StringDecoder.awm(-1808574058) + sourceFiles[(int)candidates[i]]);
                 }
                 differences.Add(candidates[i]);
             }
             matched = false;
         }
         Console.WriteLine(StringDecoder.awm(-1808572635) + differences.Count);
-        if (!(matchDirection == StringDecoder.awm(-1808579913)))
+        if (matchDirection != StringDecoder.awm(-1808579913))
         {
             Console.WriteLine(StringDecoder.awm(-1808572466));
             int extraCount = 0;
@@ -833,7 +827,7 @@ public sealed class FileSyncer
             {
                 Console.Write(StringDecoder.awm(-1808573852));
             }
-            Console.Write(string.Concat(new object[] { StringDecoder.awm(-1808572719), i + 1, StringDecoder.awm(-1808574459), differences.Count, StringDecoder.awm(-1808572724) }));
+            Console.Write(StringDecoder.awm(-1808572719) + (i + 1) + StringDecoder.awm(-1808574459) + differences.Count + StringDecoder.awm(-1808572724));
             string relativeDir = sourceFolders[int.Parse(differences[i].ToString())].ToString();
             if (sourceKind == LocationKind.FTP)
             {
@@ -1022,7 +1016,7 @@ public sealed class FileSyncer
                         {
                             localSubDir = relativeDir.Replace('/', '\\');
                         }
-                        if (!(copiedFile == Path.Combine(workDir + localSubDir, sourceFiles[(int)differences[i]] + StringDecoder.awm(-1808572558))))
+                        if (copiedFile != Path.Combine(workDir + localSubDir, sourceFiles[(int)differences[i]] + StringDecoder.awm(-1808572558)))
                         {
                             copied = this.fileHelper.CopyFile(copiedFile, Path.Combine(workDir + localSubDir, Path.GetFileName(copiedFile)));
                         }
@@ -1056,12 +1050,11 @@ public sealed class FileSyncer
                 if (uploadToTarget && !copyFailed)
                 {
                     relativeDir = relativeDir.Replace(StringDecoder.awm(-1808572935), StringDecoder.awm(-1808574459));
-                    string remoteSubDir = relativeDir;
-                    remoteSubDir = this.NormalizeSlashes(remoteSubDir);
+                    string remoteSubDir = this.NormalizeSlashes(relativeDir);
                     string remoteDir = this.NormalizeSlashes(targetFtpPath + remoteSubDir);
                     Console.WriteLine(StringDecoder.awm(-1808573052) + remoteDir);
                     this.ConnectTarget(ref targetClient);
-                    if (!(relativeDir == string.Empty))
+                    if (relativeDir != string.Empty)
                     {
                         this.CreateFtpDirectories(remoteSubDir, targetFtpPath, ref targetClient);
                     }
@@ -1145,9 +1138,7 @@ public sealed class FileSyncer
 
     private void InvokeCompletion()
     {
-        object[] args = new object[1];
-        args[0] = this;
-        Dispatcher.kp().mf(Dispatcher.kq(), "#KcE&kiqBu", args);
+        Dispatcher.kp().mf(Dispatcher.kq(), "#KcE&kiqBu", new object[] { this });
     }
 
     private void OnBytesTransferred(object sender, BytesTransferredEventArgs e)
@@ -1278,10 +1269,8 @@ public sealed class FileSyncer
         }
         foreach (FTPFile entry in entries)
         {
-            string name = entry.Name;
             string lastPart = path.Substring(path.LastIndexOf('/'));
-            char[] trimChars = new char[] { '/' };
-            if (name == lastPart.Trim(trimChars) && entry.Dir)
+            if (entry.Name == lastPart.Trim('/') && entry.Dir)
             {
                 return true;
             }
@@ -1324,7 +1313,7 @@ public sealed class FileSyncer
         current = basePath;
         for (k = 0; k < parts.Count; k++)
         {
-            if (!(parts[k].ToString() == string.Empty))
+            if (parts[k].ToString() != string.Empty)
             {
                 if (current != string.Empty)
                 {
@@ -1802,13 +1791,13 @@ public sealed class FileSyncer
         return column;
     }
 
-    private enum LocationKind : int
+    private enum LocationKind
     {
         FTP = 0,
         Local = 1,
     }
 
-    private enum PlatformKind : int
+    private enum PlatformKind
     {
         Windows = 0,
         Linux = 1,
