@@ -1397,7 +1397,6 @@ public sealed class FileSyncer
     {
         Process updater;
         int installed = 0;
-        string baseUrl;
         byte[] data;
         int available = 0;
         updater = new Process();
@@ -1415,7 +1414,6 @@ public sealed class FileSyncer
         }
         updater.StartInfo.UseShellExecute = true;
         updater.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-        baseUrl = updateUrl;
         Console.Write(StringDecoder.awm(-1808575944));
         try
         {
@@ -1431,12 +1429,12 @@ public sealed class FileSyncer
                 }
                 client = new WebClient();
                 client.Headers.Add(StringDecoder.awm(-1808575760), StringDecoder.awm(-1808575775) + versionTag);
-                data = client.DownloadData(baseUrl + StringDecoder.awm(-1808575854));
+                data = client.DownloadData(updateUrl + StringDecoder.awm(-1808575854));
                 available = Convert.ToInt16(Encoding.ASCII.GetString(data));
                 if (installed < available)
                 {
                     Console.Write(StringDecoder.awm(-1808575871));
-                    client.DownloadFile(baseUrl + StringDecoder.awm(-1808576169), Path.Combine(this.appDirectory, StringDecoder.awm(-1808576169)));
+                    client.DownloadFile(updateUrl + StringDecoder.awm(-1808576169), Path.Combine(this.appDirectory, StringDecoder.awm(-1808576169)));
                     if (this.fileHelper.FileExists(Path.Combine(this.appDirectory, StringDecoder.awm(-1808576190))))
                     {
                         this.fileHelper.DeleteFile(Path.Combine(this.appDirectory, StringDecoder.awm(-1808576190)));
@@ -1472,12 +1470,12 @@ public sealed class FileSyncer
                 }
                 client = new WebClient();
                 client.Headers.Add(StringDecoder.awm(-1808575760), StringDecoder.awm(-1808575775) + versionTag);
-                data = client.DownloadData(baseUrl + StringDecoder.awm(-1808576043));
+                data = client.DownloadData(updateUrl + StringDecoder.awm(-1808576043));
                 available = Convert.ToInt16(Encoding.ASCII.GetString(data));
                 if (installed < available)
                 {
                     Console.Write(StringDecoder.awm(-1808575871));
-                    client.DownloadFile(baseUrl + StringDecoder.awm(-1808576060), Path.Combine(this.appDirectory, StringDecoder.awm(-1808576009)));
+                    client.DownloadFile(updateUrl + StringDecoder.awm(-1808576060), Path.Combine(this.appDirectory, StringDecoder.awm(-1808576009)));
                     if (this.fileHelper.FileExists(Path.Combine(this.appDirectory, StringDecoder.awm(-1808576031))))
                     {
                         this.fileHelper.DeleteFile(Path.Combine(this.appDirectory, StringDecoder.awm(-1808576031)));
@@ -1513,12 +1511,12 @@ public sealed class FileSyncer
                 }
                 client = new WebClient();
                 client.Headers.Add(StringDecoder.awm(-1808575760), StringDecoder.awm(-1808575775) + versionTag);
-                data = client.DownloadData(baseUrl + StringDecoder.awm(-1808576120));
+                data = client.DownloadData(updateUrl + StringDecoder.awm(-1808576120));
                 available = Convert.ToInt16(Encoding.ASCII.GetString(data));
                 if (available > installed)
                 {
                     Console.Write(StringDecoder.awm(-1808576071));
-                    client.DownloadFile(baseUrl + StringDecoder.awm(-1808576439), Path.Combine(this.appDirectory, StringDecoder.awm(-1808576410)));
+                    client.DownloadFile(updateUrl + StringDecoder.awm(-1808576439), Path.Combine(this.appDirectory, StringDecoder.awm(-1808576410)));
                     if (this.fileHelper.FileExists(Path.Combine(this.appDirectory, StringDecoder.awm(-1808576494))))
                     {
                         this.fileHelper.DeleteFile(Path.Combine(this.appDirectory, StringDecoder.awm(-1808576494)));
@@ -1554,12 +1552,12 @@ public sealed class FileSyncer
                 }
                 client = new WebClient();
                 client.Headers.Add(StringDecoder.awm(-1808575760), StringDecoder.awm(-1808575775) + versionTag);
-                data = client.DownloadData(baseUrl + StringDecoder.awm(-1808576475));
+                data = client.DownloadData(updateUrl + StringDecoder.awm(-1808576475));
                 available = Convert.ToInt16(Encoding.ASCII.GetString(data));
                 if (available.CompareTo(installed) > 0)
                 {
                     Console.Write(StringDecoder.awm(-1808576299));
-                    client.DownloadFile(baseUrl + StringDecoder.awm(-1808576284), Path.Combine(this.appDirectory, StringDecoder.awm(-1808576368)));
+                    client.DownloadFile(updateUrl + StringDecoder.awm(-1808576284), Path.Combine(this.appDirectory, StringDecoder.awm(-1808576368)));
                     if (this.fileHelper.FileExists(Path.Combine(this.appDirectory, StringDecoder.awm(-1808576381))))
                     {
                         this.fileHelper.DeleteFile(Path.Combine(this.appDirectory, StringDecoder.awm(-1808576381)));
@@ -1595,12 +1593,12 @@ public sealed class FileSyncer
                 }
                 client = new WebClient();
                 client.Headers.Add(StringDecoder.awm(-1808575760), StringDecoder.awm(-1808575775) + versionTag);
-                data = client.DownloadData(baseUrl + StringDecoder.awm(-1808574636));
+                data = client.DownloadData(updateUrl + StringDecoder.awm(-1808574636));
                 available = Convert.ToInt16(Encoding.ASCII.GetString(data));
                 if (available.CompareTo(installed) > 0)
                 {
                     Console.Write(StringDecoder.awm(-1808574630));
-                    client.DownloadFile(baseUrl + StringDecoder.awm(-1808574616), Path.Combine(this.appDirectory, StringDecoder.awm(-1808574616)));
+                    client.DownloadFile(updateUrl + StringDecoder.awm(-1808574616), Path.Combine(this.appDirectory, StringDecoder.awm(-1808574616)));
                     if (this.fileHelper.FileExists(Path.Combine(this.appDirectory, StringDecoder.awm(-1808574694))))
                     {
                         this.fileHelper.DeleteFile(Path.Combine(this.appDirectory, StringDecoder.awm(-1808574694)));
@@ -1636,12 +1634,12 @@ public sealed class FileSyncer
                 }
                 client = new WebClient();
                 client.Headers.Add(StringDecoder.awm(-1808575760), StringDecoder.awm(-1808575775) + versionTag);
-                data = client.DownloadData(baseUrl + StringDecoder.awm(-1808574687));
+                data = client.DownloadData(updateUrl + StringDecoder.awm(-1808574687));
                 available = Convert.ToInt16(Encoding.ASCII.GetString(data));
                 if (available.CompareTo(installed) > 0)
                 {
                     Console.Write(StringDecoder.awm(-1808574505));
-                    client.DownloadFile(baseUrl + StringDecoder.awm(-1808574491), Path.Combine(this.appDirectory, StringDecoder.awm(-1808574491)));
+                    client.DownloadFile(updateUrl + StringDecoder.awm(-1808574491), Path.Combine(this.appDirectory, StringDecoder.awm(-1808574491)));
                     if (this.fileHelper.FileExists(Path.Combine(this.appDirectory, StringDecoder.awm(-1808574569))))
                     {
                         this.fileHelper.DeleteFile(Path.Combine(this.appDirectory, StringDecoder.awm(-1808574569)));
@@ -1677,12 +1675,12 @@ public sealed class FileSyncer
                 }
                 client = new WebClient();
                 client.Headers.Add(StringDecoder.awm(-1808575760), StringDecoder.awm(-1808575775) + versionTag);
-                data = client.DownloadData(baseUrl + StringDecoder.awm(-1808574530));
+                data = client.DownloadData(updateUrl + StringDecoder.awm(-1808574530));
                 available = Convert.ToInt16(Encoding.ASCII.GetString(data));
                 if (available.CompareTo(installed) > 0)
                 {
                     Console.Write(StringDecoder.awm(-1808574547));
-                    client.DownloadFile(baseUrl + StringDecoder.awm(-1808574852), Path.Combine(this.appDirectory, StringDecoder.awm(-1808574852)));
+                    client.DownloadFile(updateUrl + StringDecoder.awm(-1808574852), Path.Combine(this.appDirectory, StringDecoder.awm(-1808574852)));
                     if (this.fileHelper.FileExists(Path.Combine(this.appDirectory, StringDecoder.awm(-1808574865))))
                     {
                         this.fileHelper.DeleteFile(Path.Combine(this.appDirectory, StringDecoder.awm(-1808574865)));
