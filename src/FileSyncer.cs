@@ -1400,15 +1400,14 @@ public sealed class FileSyncer
         byte[] data;
         int available = 0;
         updater = new Process();
+        updater.StartInfo.WorkingDirectory = this.appDirectory;
         if (platformName == StringDecoder.awm(-1808575894))
         {
-            updater.StartInfo.WorkingDirectory = this.appDirectory;
             updater.StartInfo.FileName = StringDecoder.awm(-1808575976);
             updater.StartInfo.Arguments = StringDecoder.awm(-1808575987);
         }
         else
         {
-            updater.StartInfo.WorkingDirectory = this.appDirectory;
             updater.StartInfo.FileName = StringDecoder.awm(-1808573073);
             updater.StartInfo.Arguments = StringDecoder.awm(-1808575946);
         }
