@@ -35,11 +35,6 @@ public class FileHelper
         Directory.CreateDirectory(path);
     }
 
-    public void EnsureDirectoryExists(string path)
-    {
-        Directory.CreateDirectory(path);
-    }
-
     public string[] GetDirectories(string path)
     {
         return Directory.GetDirectories(path);

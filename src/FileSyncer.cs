@@ -1352,7 +1352,7 @@ public sealed class FileSyncer
     {
         string[] entries;
         string relative = string.Empty;
-        this.fileHelper.EnsureDirectoryExists(directory);
+        this.fileHelper.CreateDirectory(directory);
         entries = this.fileHelper.GetDirectories(directory);
         for (int i = 0; i < entries.Length; i++)
         {
