@@ -99,13 +99,14 @@ public sealed class FileSyncer
             this.CreateSampleConfig(this.configFileName);
             return;
         }
-        if (!this.fileHelper.FileExists(Path.Combine(this.appDirectory, StringDecoder.awm(-1808579905))))
+        string excludedListFile = Path.Combine(this.appDirectory, StringDecoder.awm(-1808579905));
+        if (!this.fileHelper.FileExists(excludedListFile))
         {
-            this.fileHelper.CopyFile(Path.Combine(this.appDirectory, StringDecoder.awm(-1808579925)), Path.Combine(this.appDirectory, StringDecoder.awm(-1808579905)));
+            this.fileHelper.CopyFile(Path.Combine(this.appDirectory, StringDecoder.awm(-1808579925)), excludedListFile);
         }
         ArrayList excludedExtensions = new ArrayList();
         string excludedLine = string.Empty;
-        TextReader excludedReader = new StreamReader(Path.Combine(this.appDirectory, StringDecoder.awm(-1808579905)));
+        TextReader excludedReader = new StreamReader(excludedListFile);
         while ((excludedLine = excludedReader.ReadLine()) != null)
         {
             excludedExtensions.Add(excludedLine);
